@@ -1,0 +1,7 @@
+// С чем взаимодействует игрок
+public enum InteractableType
+{
+    Granny,
+    Phone,
+    Girl
+}
