@@ -19,6 +19,8 @@ public class CloudGameManager : MonoBehaviour
     public PatienceMeter patienceMeter;
     
     public AudioPhrasePlayer audioPlayer;
+    public ParticleEffectManager particleEffectManager;
+    public LevelResultTracker resultTracker;
     
     [Header("Экраны результатов")]
     public SpriteRenderer darkenScreen; // Темный экран для overlay
@@ -305,6 +307,7 @@ public class CloudGameManager : MonoBehaviour
     void OnCloudCompleted(CloudController cloud)
     {
         cloudsDestroyed++;
+        if (particleEffectManager != null) particleEffectManager.SpawnCloudDestroyEffect(cloud.transform.position, cloud.GetPhrase().cloudColor);
         
         if (activeClouds.Contains(cloud.gameObject))
         {
@@ -390,6 +393,7 @@ public class CloudGameManager : MonoBehaviour
         activeClouds.Clear();
         
         StartCoroutine(ShowResultScreen(gameOverText, Color.red, "Зло внутри тебя растёт!", 1f));
+        if (resultTracker != null) resultTracker.PlayerLost();
     }
     
     void GameWin()
@@ -406,6 +410,7 @@ public class CloudGameManager : MonoBehaviour
         // ВАЖНО: НЕ удаляем облака при победе - они останутся
         
         StartCoroutine(ShowResultScreen(gameWinText, Color.green, "Добро внутри тебя растёт!", 1f));
+        if (resultTracker != null) resultTracker.PlayerWon();
     }
     
     System.Collections.IEnumerator ShowResultScreen(TextMesh resultText, Color textColor, string message, float fadeDuration)

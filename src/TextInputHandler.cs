@@ -5,6 +5,7 @@ public class TextInputHandler : MonoBehaviour
 {
     [Header("Ссылки")]
     public CloudGameManager gameManager;
+    public ParticleEffectManager particleEffectManager;
     
     [Header("Настройки")]
     public float inputCooldown = 0.1f;
@@ -66,7 +67,9 @@ public class TextInputHandler : MonoBehaviour
             
             if (validLetters.Contains(lowerChar))
             {
-                cloud.TryTypeLetter(lowerChar);
+                bool isCorrect = cloud.TryTypeLetter(lowerChar);
+                if (particleEffectManager != null && isCorrect) particleEffectManager.SpawnCorrectLetterEffect(cloud.transform.position);
+                if (particleEffectManager != null && !isCorrect) particleEffectManager.SpawnWrongLetterEffect(cloud.transform.position);
                 lastInputTime = Time.time;
             }
         }

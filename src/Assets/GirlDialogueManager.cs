@@ -24,6 +24,7 @@ public class GirlDialogueManager : MonoBehaviour
     public PatienceIndicator patienceIndicator;
     public Animator girlAnimator;
     public UIScreenManager uiScreenManager;
+    public LevelResultTracker resultTracker;
 
     private int currentQuestionIndex = 0;
     private int correctAnswersCount = 0;
@@ -218,6 +219,7 @@ public class GirlDialogueManager : MonoBehaviour
         // Проверяем условия победы
         if (correctAnswersCount >= correctAnswersNeeded && patienceIndicator.HasLives())
         {
+            if (resultTracker != null) resultTracker.PlayerWon();
             if (uiScreenManager != null)
             {
                 uiScreenManager.ShowWinScreen();
@@ -229,6 +231,7 @@ public class GirlDialogueManager : MonoBehaviour
         }
         else
         {
+            if (resultTracker != null) resultTracker.PlayerLost();
             if (uiScreenManager != null)
             {
                 uiScreenManager.ShowLoseScreen();

@@ -19,6 +19,7 @@ public class DialogueUI : MonoBehaviour
     private Coroutine typingCoroutine;
     private bool isPanelVisible = false;
     private bool isTyping = false;
+    private string currentText = "";
 
     void Start()
     {
@@ -73,6 +74,7 @@ public class DialogueUI : MonoBehaviour
     // Отобразить текст
     public void DisplayText(string text)
     {
+        currentText = text;
         if (typingCoroutine != null)
         {
             StopCoroutine(typingCoroutine);
@@ -87,6 +89,7 @@ public class DialogueUI : MonoBehaviour
         {
             StopCoroutine(typingCoroutine);
             isTyping = false;
+            dialogueText.text = currentText;
         }
     }
 
