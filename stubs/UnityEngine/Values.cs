@@ -12,7 +12,6 @@ namespace UnityEngine
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public override string ToString() => $"({x:F2}, {y:F2})";
@@ -89,10 +88,10 @@ namespace UnityEngine
         public static int Range(int min, int max) => max > min ? random.Next(min, max) : min;
     }
 
-    public enum KeyCode { None, Space, Return, Escape, E, A, D, W, S, LeftArrow, RightArrow, UpArrow, DownArrow }
+    public enum KeyCode { Space, Return, Escape, E, A, D, W, S, LeftArrow, RightArrow, UpArrow, DownArrow }
     public enum TextAnchor { UpperLeft, MiddleCenter }
     public enum TextAlignment { Left, Center }
-    public enum FindObjectsSortMode { None, InstanceID }
+    public enum FindObjectsSortMode { None }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
