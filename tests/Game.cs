@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 // Plays the game through the example's scenes, as the player does.
@@ -64,15 +63,10 @@ static class Game
     public static void Answer(string text)
     {
         FallingAnswer answer = null;
-        Assert(RunUntil(() => (answer = Object.FindObjectsOfType<FallingAnswer>()
+        Xunit.Assert.True(RunUntil(() => (answer = Object.FindObjectsOfType<FallingAnswer>()
             .FirstOrDefault(a => a.answerText == text && a.button.interactable)) != null, 30f), "no answer " + text);
         Host.Frame();
         answer.button.onClick.Invoke();
-    }
-
-    public static void Assert(bool condition, string message)
-    {
-        if (!condition) throw new Xunit.Sdk.XunitException(message);
     }
 
     public static int Wins { get { GameResultManager.GetResults(out _, out int wins); return wins; } }
