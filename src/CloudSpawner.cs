@@ -69,6 +69,7 @@ public class CloudSpawner : MonoBehaviour
             float randomSpeed = Random.Range(speedRange.x, speedRange.y);
             float randomSize = Random.Range(sizeRange.x, sizeRange.y);
             
+            controller.moveSpeed = randomSpeed;
             cloud.transform.localScale = Vector3.one * randomSize;
         }
     }

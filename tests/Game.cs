@@ -21,6 +21,8 @@ static class Game
 
     public static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
 
+    public static InteractableZone Granny => GameObject.Find("GrannyZone").GetComponent<InteractableZone>();
+
     public static void Key(KeyCode key)
     {
         Host.PressKey(key);

@@ -97,11 +97,37 @@ public class WalkingTests
         Assert.False(Game.Find<BoxCollider2D>("Girl").enabled);
         Game.TalkToGranny();
         Assert.NotNull(GameObject.Find("GirlSprite"));
+        GirlLeadsToLevel22();
+    }
+
+    [Fact]
+    public void GirlHiddenUntilTheGrannyIsDoneIsAvailableOnceShown()
+    {
+        Game.Load("Level2");
+        GameObject.Find("Girl").transform.SetParent(Game.Granny.objectToActivate.transform);
+        Game.TalkToGranny();
+        Host.Frame();
+        GirlLeadsToLevel22();
+    }
+
+    static void GirlLeadsToLevel22()
+    {
         Assert.True(Game.Find<BoxCollider2D>("Girl").enabled);
         Game.Hold(KeyCode.D, 2f);
         Game.Key(KeyCode.E);
         Host.Run(1.1f);
         Assert.Equal("Level22", Game.Scene);
+    }
+
+    [Fact]
+    public void DialogueStartedDuringTheHideFadeStaysOnScreen()
+    {
+        Game.Load("Level1");
+        Game.TalkToGranny();
+        Object.FindObjectOfType<DialogueManager>().StartDialogue(Game.Granny.dialogueData, Game.Granny);
+        Host.Run(2.5f);
+        Assert.NotNull(GameObject.Find("DialoguePanel"));
+        Assert.Equal(1f, Game.Find<CanvasGroup>("DialoguePanel").alpha);
     }
 
     [Fact]
@@ -228,6 +254,22 @@ public class CloudTests
         Assert.Equal("Зло внутри тебя растёт!", Game.Find<TextMesh>("GameOverText").text);
         Assert.Null(GameObject.Find("Rolik"));
         Assert.Equal(0, Game.Wins);
+    }
+}
+
+public class CloudSpawnerTests
+{
+    [Fact]
+    public void SpawnedCloudGetsASpeedFromTheRange()
+    {
+        Game.Load("Level33");
+        var spawner = new GameObject("CloudSpawner").AddComponent<CloudSpawner>();
+        spawner.cloudPrefab = Object.FindObjectOfType<CloudGameManager>().cloudPrefab;
+        spawner.spawnArea = GameObject.Find("DarkenScreen").transform;
+        spawner.playerTarget = GameObject.Find("Player").transform;
+        spawner.speedRange = new Vector2(5f, 5f);
+        Host.Frame();
+        Assert.Equal(5f, Game.Find<CloudController>("Cloud(Clone)").moveSpeed);
     }
 }
 

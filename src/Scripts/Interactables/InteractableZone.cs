@@ -23,6 +23,7 @@ public class InteractableZone : MonoBehaviour
     private Color iconColor;
     private bool isAvailable = true;
     private bool isDialogueCompleted = false;
+    private bool availabilitySet = false; // SetAvailable уже вызывали (например, до Start)
     private Collider2D zoneCollider;
 
     void Start()
@@ -49,8 +50,8 @@ public class InteractableZone : MonoBehaviour
             SetAvailable(false);
         }
 
-        // Для девушки изначально делаем неактивной
-        if (interactableType == InteractableType.Girl)
+        // Для девушки изначально делаем неактивной, если её ещё не сделали доступной
+        if (interactableType == InteractableType.Girl && !availabilitySet)
         {
             Debug.Log($"[Girl] Начинаю инициализацию. isAvailable будет false");
             SetAvailable(false);
@@ -314,6 +315,7 @@ public class InteractableZone : MonoBehaviour
         Debug.Log($"[{interactableType}] SetAvailable({available}) вызван. Текущий isAvailable: {isAvailable}");
         
         isAvailable = available;
+        availabilitySet = true;
         
         if (isAvailable)
         {

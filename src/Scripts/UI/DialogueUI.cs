@@ -41,6 +41,7 @@ public class DialogueUI : MonoBehaviour
     {
         if (dialoguePanel != null)
         {
+            StopAllCoroutines(); // Прерываем незавершённое скрытие панели
             dialoguePanel.SetActive(true);
             isPanelVisible = true;
             StartCoroutine(FadePanel(0f, 1f));
