@@ -255,10 +255,7 @@ public class CloudTests
         Assert.Null(GameObject.Find("Rolik"));
         Assert.Equal(0, Game.Wins);
     }
-}
 
-public class CloudSpawnerTests
-{
     [Fact]
     public void SpawnedCloudGetsASpeedFromTheRange()
     {
