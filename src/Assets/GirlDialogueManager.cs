@@ -242,7 +242,7 @@ public class GirlDialogueManager : MonoBehaviour
             }
         }
         
-        Debug.Log($"Игра окончена. Правильных: {correctAnswersCount}/2, Осталось жизней: {(patienceIndicator.HasLives() ? "Да" : "Нет")}");
+        Debug.Log($"Игра окончена. Правильных: {correctAnswersCount}/{correctAnswersNeeded}, Осталось жизней: {(patienceIndicator.HasLives() ? "Да" : "Нет")}");
     }
 
     void ClearAllAnswers()
